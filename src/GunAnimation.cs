@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GunAnimation : MonoBehaviour
+{
+	public AudioClip _gunshotSound;
+	
+	public void playGunshotSound()
+	{
+		AudioManager.playOneShot(_gunshotSound);
+	}
+}
