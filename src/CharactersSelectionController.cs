@@ -124,8 +124,8 @@ public class CharactersSelectionController : UIItem
             mCharacters[i] = characterItem;
         }
 
-        // Uses whole rows only, so a partly filled last row is not counted in the scroll range.
-        mUpperLimit = count / cols * (characterSize.y + spaceBetween.y) - height;
+        // Counts a partly filled last row too, so every row can be scrolled into view.
+        mUpperLimit = (count + cols - 1) / cols * (characterSize.y + spaceBetween.y) - height;
         mLowerLimit = 0;
     }
 
