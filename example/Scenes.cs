@@ -177,6 +177,7 @@ public partial class GameHost
         item._lockedObject = sprite("lock", go, 1.4f, 0.3f, 0.5f, 0.5f).gameObject;
         item._unlockedObject = sprite("row", go, 0, 0, 4, 1.6f, 0.05f).gameObject;
         item._selectedObject = sprite("selected frame", go, 0, 0, 4.2f, 1.8f, 0.02f).gameObject;
+        label("chosen", item._selectedObject, 1.4f, -0.4f);
         item._text = label("", go, -0.3f, 0.2f, false);
         item._timeRemainLabel = label("", go, 1.2f, -0.4f, false);
         item._bulletsInfo = mBulletsInfo;
@@ -579,7 +580,7 @@ public partial class GameHost
 
     GameResultsScreen resultsScreen()
     {
-        var go = node("results", null, 0, 0, -2);
+        var go = node("results list", null, 0, 0, -2);
         var results = go.AddComponent<GameResultsScreen>();
         results._collider = collider(go, 12, 1);
         results._headerPrefab = mResultsHeaderPrefab;
