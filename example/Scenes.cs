@@ -326,9 +326,9 @@ public partial class GameHost
         settings._background = sprite("settings back", go, 0, 0, 10, 7, 0.05f);
         label("settings_title", go, 0, 2.8f);
         label("sfx", go, -3.4f, 1.5f);
-        settings._sfxVolume = slider("sfx", go, 1, 1.5f);
+        settings._sfxVolume = slider("sfx slider", go, 1, 1.5f);
         label("music", go, -3.4f, 0.3f);
-        settings._musicVolume = slider("music", go, 1, 0.3f);
+        settings._musicVolume = slider("music slider", go, 1, 0.3f);
         button("rate", go, -3.6f, -1.3f, 2.2f, 0.9f, go, "onRatePressed", "rate");
         button("mail", go, -1.2f, -1.3f, 2.2f, 0.9f, go, "onMailPressed", "mail");
         button("facebook", go, 1.2f, -1.3f, 2.2f, 0.9f, go, "onFacebookPressed", "facebook");
