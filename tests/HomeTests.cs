@@ -97,6 +97,8 @@ public class HomeTests : HostTest
         Run("tap start");
         Assert.All(All<CharacterItem>(), c => Assert.False(c.locked));
         Assert.DoesNotContain("locked", Labels);
+        PlayerPrefs.SetInt("bullet_locked_1", 1);
+        Assert.False(Game.isBulletLocked(1));
     }
 
     [Fact]

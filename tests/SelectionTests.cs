@@ -128,7 +128,24 @@ public class SelectionTests : HostTest
     }
 
     [Fact]
-    public void AUsedBulletOtherThanTheFirstLocksForAnHourAndUnlocksWithAChargeOrByItself()
+    public void ALockedBulletIsUnlockedWithACharge()
+    {
+        ToGun("Dance", "ann", "ben");
+        Start();
+        ToBullets("ann", "ben");
+        Run("tap dance");
+        Assert.Contains("Unlock this bullet?", Labels);
+        Assert.Equal("icon_bullet_2", GameHost.Find<UnlockBulletPopup>()._bulletSprite.sprite.name);
+        Run("tap use a charge");
+        Assert.False(row("Dance").locked);
+        Assert.Equal(1, ChargerManager.Instance.getChargesLeft());
+        Assert.Equal(new[] { "x1" }, Labels.Where(l => l.StartsWith("x")));
+        Run("tap dance");
+        Assert.True(row("Dance")._selectedObject.activeSelf);
+    }
+
+    [Fact]
+    public void AUsedBulletOtherThanTheFirstLocksForAnHourThenUnlocksByItself()
     {
         ToGun("Song", "ann", "ben");
         Start();
@@ -138,22 +155,15 @@ public class SelectionTests : HostTest
         Start();
         ToBullets("ann", "ben");
         Assert.True(row("Dance").locked && row("Dance")._lockedObject.activeSelf);
-        Assert.Equal("60MIN remaining", string.Join(" ", Labels.Where(l => l.EndsWith("remaining"))));
-        Run("tap dance");
-        Assert.Contains("Unlock this bullet?", Labels);
-        Run("tap use a charge");
-        Assert.False(row("Dance").locked);
-        Assert.Equal(1, ChargerManager.Instance.getChargesLeft());
+        Assert.Equal(new[] { "60MIN remaining" }, Labels.Where(l => l.EndsWith("remaining")));
 
-        Run("tap push-ups", "tap next");
-        Start();
-        ToBullets("ann", "ben");
-        PlayerPrefs.SetString("bullet_locked_time_2", DateTime.Now.AddSeconds(-3590).ToString());
+        PlayerPrefs.SetString("bullet_locked_time_1", DateTime.Now.AddSeconds(-3590).ToString());
         Host.Frames(0.1f);
-        Assert.True(row("Push-ups").locked);
-        PlayerPrefs.SetString("bullet_locked_time_2", DateTime.Now.AddSeconds(-3600).ToString());
+        Assert.True(row("Dance").locked);
+        PlayerPrefs.SetString("bullet_locked_time_1", DateTime.Now.AddSeconds(-3600).ToString());
         Host.Frames(0.1f);
-        Assert.False(row("Push-ups").locked);
-        Assert.True(row("Push-ups")._unlockedObject.activeSelf);
+        Assert.False(row("Dance").locked);
+        Assert.True(row("Dance")._unlockedObject.activeSelf);
+        Assert.DoesNotContain("60MIN remaining", Labels);
     }
 }
