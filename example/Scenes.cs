@@ -385,17 +385,16 @@ public partial class GameHost
 
     // ---------------------------------------------------------------- Characters and Bullets
 
-    /// <summary>The sidebar with the back and next arrows and the charges, and the controller's frame.</summary>
+    /// <summary>The sidebar with the back and next arrows and the charges.</summary>
     static GameObject selectionFrame(GameObject controller, out SpriteRenderer sidebar, out SpriteRenderer back, out Button next, out TextMesh charges)
     {
-        var node_ = node("sidebar objects", null, 0, 0, -0.5f);
-        sidebar = sprite("sidebar", node_, -ViewWidth * 0.5f + 1, 0, 2, ViewHeight, 0.1f);
-        back = button("back", node_, -ViewWidth * 0.5f + 1, 3.8f, 1.6f, 1.2f, controller, "onPreviousPressed").GetComponent<SpriteRenderer>();
-        label("charges", node_, -ViewWidth * 0.5f + 1, 0.5f);
-        charges = label("", node_, -ViewWidth * 0.5f + 1, -0.1f, false);
-        next = button("next", node_, ViewWidth * 0.5f - 1, 0, 2, 3, controller, "onNextPressed");
-        collider(controller, 1, 1);
-        return node_;
+        var sidebarNode = node("sidebar objects", null, 0, 0, -0.5f);
+        sidebar = sprite("sidebar", sidebarNode, -ViewWidth * 0.5f + 1, 0, 2, ViewHeight, 0.1f);
+        back = button("back", sidebarNode, -ViewWidth * 0.5f + 1, 3.8f, 1.6f, 1.2f, controller, "onPreviousPressed").GetComponent<SpriteRenderer>();
+        label("charges", sidebarNode, -ViewWidth * 0.5f + 1, 0.5f);
+        charges = label("", sidebarNode, -ViewWidth * 0.5f + 1, -0.1f, false);
+        next = button("next", sidebarNode, ViewWidth * 0.5f - 1, 0, 2, 3, controller, "onNextPressed");
+        return sidebarNode;
     }
 
     void buildCharacters()
@@ -406,7 +405,7 @@ public partial class GameHost
         var controller = go.AddComponent<CharactersSelectionController>();
         controller._sidebarObjectsNode = selectionFrame(go, out controller._sidebar, out controller._leftArrow, out controller._nextButton, out controller._chargesLabel);
         controller._rightArrow = controller._nextButton.GetComponent<SpriteRenderer>();
-        controller._backCollider = go.GetComponent<BoxCollider>();
+        controller._backCollider = collider(go, 1, 1);
         controller._charactersNode = node("characters node", null, 0, 0);
         controller._charactersLayer = 1 << ItemsLayer;
         controller._itemPrefab = mCharacterItemPrefab;
@@ -440,7 +439,7 @@ public partial class GameHost
         var controller = go.AddComponent<BulletsSelectionController>();
         controller._sidebarObjectsNode = selectionFrame(go, out controller._sidebar, out controller._leftArrow, out controller._nextButton, out controller._chargesLabel);
         controller._rightArrow = controller._nextButton.GetComponent<SpriteRenderer>();
-        controller._backCollider = go.GetComponent<BoxCollider>();
+        controller._backCollider = collider(go, 1, 1);
         controller._bulletsNode = node("bullets node", null, 0, 0);
         controller._bulletssLayer = 1 << ItemsLayer;
         controller._bulletsInfo = mBulletsInfo;
@@ -465,12 +464,12 @@ public partial class GameHost
     }
 
     /// <summary>What the two unlock popups share, and the buy-charges popup they call in.</summary>
-    static void unlockPopup(GameObject go, out BackgroundBlocker blocker_, out SpriteRenderer background, out TextMesh counter,
+    static void unlockPopup(GameObject go, out BackgroundBlocker popupBlocker, out SpriteRenderer background, out TextMesh counter,
         out BuyChargesPopup buy, out float showTime, out float leaveTime)
     {
         showTime = 0.4f;
         leaveTime = 0.3f;
-        blocker_ = blocker(-2.5f);
+        popupBlocker = blocker(-2.5f);
         background = sprite("unlock back", go, 0, 0, 8, 6, 0.05f);
         label("charges", go, 2.6f, 1.5f);
         counter = label("", go, 2.6f, 0.9f, false);
