@@ -116,9 +116,8 @@ public class BulletsSelectionController : UIItem
             mItems[i] = bulletItem;
         }
 
-        // Scroll range is content height minus screen height; a short list gives a negative upper
-        // limit.
-        mUpperLimit = count * (itemSize.y + _spaceBetween.y) - height;
+        // Scroll range is content height minus screen height; a short list does not scroll.
+        mUpperLimit = Mathf.Max(0, count * (itemSize.y + _spaceBetween.y) - height);
         mLowerLimit = 0;
     }
 

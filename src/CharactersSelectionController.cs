@@ -124,8 +124,9 @@ public class CharactersSelectionController : UIItem
             mCharacters[i] = characterItem;
         }
 
-        // Counts a partly filled last row too, so every row can be scrolled into view.
-        mUpperLimit = (count + cols - 1) / cols * (characterSize.y + spaceBetween.y) - height;
+        // Counts a partly filled last row too, so every row can be scrolled into view; a short grid
+        // does not scroll.
+        mUpperLimit = Mathf.Max(0, (count + cols - 1) / cols * (characterSize.y + spaceBetween.y) - height);
         mLowerLimit = 0;
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class GameController : MonoBehaviour
@@ -270,9 +271,9 @@ public class GameController : MonoBehaviour
 	{
 		if (hasPremiumVersion()) return 0;
 		
-		// The time is stored as a local-time string by lockBullet and read back with the same
-		// culture rules.
-		DateTime date = DateTime.Parse(PlayerPrefs.GetString("bullet_locked_time_" + bulletIndex));
+		// The time is stored as a local-time string in the invariant culture by lockBullet and read
+		// back with the same culture rules, whatever the device's language or region.
+		DateTime date = DateTime.Parse(PlayerPrefs.GetString("bullet_locked_time_" + bulletIndex), CultureInfo.InvariantCulture);
 		TimeSpan span = DateTime.Now.Subtract(date);
 		return span.TotalSeconds;
 	}
@@ -281,7 +282,7 @@ public class GameController : MonoBehaviour
 	{
 		if (!hasPremiumVersion()) {
 			PlayerPrefs.SetInt("bullet_locked_" + bulletIndex, 1);
-			PlayerPrefs.SetString("bullet_locked_time_" + bulletIndex, DateTime.Now.ToString());
+			PlayerPrefs.SetString("bullet_locked_time_" + bulletIndex, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 			if (onBulletLockChanged != null) onBulletLockChanged(bulletIndex);
 		}

@@ -27,6 +27,6 @@ public class SpriteLine : MonoBehaviour {
 	}
 	private void setMiddle(SpriteRenderer sprite, float left, float right) {
 		setX(sprite, (left + right) * 0.5f);
-		sprite.transform.localScale = new Vector3((right - left) / sprite.bounds.size.x, 1, 1);
+		sprite.transform.localScale = new Vector3((right - left) * sprite.transform.localScale.x / sprite.bounds.size.x, 1, 1);
 	}
 }

@@ -26,7 +26,7 @@ public class TutorialScreen : MonoBehaviour
     #endregion
 
     #region Unity methods
-    void Start()
+    void Awake()
     {
         // init
         mTutorialsNode = new GameObject();

@@ -133,6 +133,7 @@ public class UnlockBulletPopup : MonoBehaviour
     /// </summary>
     void onBuyChargesLeaving()
     {
+        _buyChargesPopup.onLeaving -= onBuyChargesLeaving;
         iTween.Stop(gameObject);
         iTween.MoveTo(gameObject, iTween.Hash(
             "position", new Vector3(0.0f, 0.0f, transform.position.z),

@@ -100,6 +100,12 @@ public class GunTests : HostTest
         Assert.Equal(top + 1, results._itemsNode.transform.position.y, 3);
         Assert.DoesNotContain("Ann -", Labels);
 
+        // Sizing the results button again keeps its middle pieces.
+        var line = results._resultsButton;
+        float width = line._leftScalable.bounds.size.x;
+        line.setSize(line._right.bounds.max.x - line._left.bounds.min.x);
+        Assert.Equal(width, line._leftScalable.bounds.size.x, 3);
+
         Run("tap results");
         Assert.DoesNotContain("Eva -", Labels);
         Assert.Contains("Next round", Labels);

@@ -39,6 +39,14 @@ public class HomeTests : HostTest
         Run("tap info");
         Assert.Contains("Pick the players", Labels);
         Assert.Equal(new[] { "next" }, Buttons);
+
+        // A tutorial that starts inactive is set up when show wakes it.
+        SkipTutorial();
+        tutorial.gameObject.SetActive(false);
+        var inactive = ((GameObject)GameObject.Instantiate(tutorial.gameObject)).GetComponent<TutorialScreen>();
+        inactive.show();
+        Host.Frames(1);
+        Assert.Contains("Pick the players", Labels);
     }
 
     [Fact]

@@ -51,6 +51,13 @@ public class SelectionTests : HostTest
         Assert.DoesNotContain(All<CharacterItem>(), c => c.isSelected());
         Run("drag characters 0 -8");
         Assert.Contains("Ann", Labels);
+
+        Start();
+        Game._charactersInfo._characters = Game._charactersInfo._characters.Take(3).ToArray();
+        Run("tap start");
+        float top = tile("Ann").transform.position.y;
+        Run("drag characters 0 1");
+        Assert.Equal(top, tile("Ann").transform.position.y);
     }
 
     [Fact]
@@ -125,6 +132,13 @@ public class SelectionTests : HostTest
         Run("tap ann", "tap ben", "tap next", "tap dance", "tap next");
         Assert.Contains("Your turn!", Labels);
         Assert.Equal(1, Game.bulletIndex);
+
+        Start();
+        Game._bulletsInfo._bullets = Game._bulletsInfo._bullets.Take(2).ToArray();
+        ToBullets("ann", "ben");
+        top = row("Song").transform.position.y;
+        Run("drag bullets 0 1");
+        Assert.Equal(top, row("Song").transform.position.y);
     }
 
     [Fact]
@@ -151,16 +165,20 @@ public class SelectionTests : HostTest
         Start();
         ToBullets("ann", "ben");
         Assert.False(row("Song").locked);
+        // The device's language changes between locking and checking.
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         Run("tap dance", "tap next");
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
         Start();
         ToBullets("ann", "ben");
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.True(row("Dance").locked && row("Dance")._lockedObject.activeSelf);
         Assert.Equal(new[] { "60MIN remaining" }, Labels.Where(l => l.EndsWith("remaining")));
 
-        PlayerPrefs.SetString("bullet_locked_time_1", DateTime.Now.AddSeconds(-3590).ToString());
+        PlayerPrefs.SetString("bullet_locked_time_1", DateTime.Now.AddSeconds(-3590).ToString(CultureInfo.InvariantCulture));
         Host.Frames(0.1f);
         Assert.True(row("Dance").locked);
-        PlayerPrefs.SetString("bullet_locked_time_1", DateTime.Now.AddSeconds(-3600).ToString());
+        PlayerPrefs.SetString("bullet_locked_time_1", DateTime.Now.AddSeconds(-3600).ToString(CultureInfo.InvariantCulture));
         Host.Frames(0.1f);
         Assert.False(row("Dance").locked);
         Assert.True(row("Dance")._unlockedObject.activeSelf);
