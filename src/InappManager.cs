@@ -45,10 +45,10 @@ public class InappManager : MonoBehaviour, IStoreListener {
 		// シングルトン作成
 		if (mInstance != null) {
 			Destroy(gameObject); return;
-		} DontDestroyOnLoad(gameObject); {
-			mInstance = this;
-			init();
 		}
+		DontDestroyOnLoad(gameObject);
+		mInstance = this;
+		init();
 	}
 
 	// 初期化
