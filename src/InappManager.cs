@@ -114,14 +114,14 @@ public class InappManager : MonoBehaviour, IStoreListener {
 	}
 
 	// IStoreListenerOnPurchaseFailed
-	public void OnPurchaseFailed(Product i, PurchaseFailureReason p) {
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason reason) {
 		IAPInfo resultInfo;
-		if (!mItemsByProductId.TryGetValue(i.definition.id, out resultInfo)) {
+		if (!mItemsByProductId.TryGetValue(product.definition.id, out resultInfo)) {
 			return;
 		}
 
 		if (onItemFailedPurchase != null) {
-			onItemFailedPurchase(resultInfo.type, p);
+			onItemFailedPurchase(resultInfo.type, reason);
 		}
 	}
 
