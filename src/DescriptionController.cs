@@ -16,11 +16,11 @@ public class DescriptionController : MonoBehaviour
 	private void Awake()
 	{
 		float height = _background.bounds.size.y;
-		Vector3 leftBottom = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, 0));
+		Vector3 topLeft = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, 0));
 		
 		// Starts one unit above the top of the screen: the viewport point (0,1) is the top edge,
 		// plus half the background height.
-		mStartPos = new Vector3(0, leftBottom.y + height * 0.5f + 1, transform.position.z);
+		mStartPos = new Vector3(0, topLeft.y + height * 0.5f + 1, transform.position.z);
 		
 		transform.position = mStartPos;
 		gameObject.SetActive(false);

@@ -34,15 +34,15 @@ public class TutorialScreen : MonoBehaviour
         mTutorialsNode.transform.localPosition = Vector3.zero;
 
         // Viewport (0,0) maps to the bottom-left of the view and (1,1) to the top-right. So
-        // topLeft.y is the lowest visible y and bottomRight.y the highest.
-        Vector2 topLeft = (Vector2)Camera.main.ViewportToWorldPoint(Vector2.zero);
-        Vector2 bottomRight = (Vector2)Camera.main.ViewportToWorldPoint(Vector2.one);
-        Vector2 size = bottomRight - topLeft;
+        // bottomLeft.y is the lowest visible y and topRight.y the highest.
+        Vector2 bottomLeft = (Vector2)Camera.main.ViewportToWorldPoint(Vector2.zero);
+        Vector2 topRight = (Vector2)Camera.main.ViewportToWorldPoint(Vector2.one);
+        Vector2 size = topRight - bottomLeft;
         mWidth = size.x;
 
         // positions
-        _circlesNode.transform.localPosition = new Vector3(0.0f, topLeft.y, 0.0f);
-        Vector3 pos = new Vector3(bottomRight.x - 2.0f, topLeft.y + 1.0f, 0.0f);
+        _circlesNode.transform.localPosition = new Vector3(0.0f, bottomLeft.y, 0.0f);
+        Vector3 pos = new Vector3(topRight.x - 2.0f, bottomLeft.y + 1.0f, 0.0f);
         _buttonNext.transform.localPosition = pos;
         // Ok sits at the same spot as next, slightly in front. It stays hidden and transparent
         // until the last page.
@@ -64,7 +64,7 @@ public class TutorialScreen : MonoBehaviour
 
         // populate tutorials
         for (int i = 0; i < count; i++) {
-            mTutorials[i]._titlesNode.transform.localPosition = new Vector3(0.0f, bottomRight.y, 0.0f);
+            mTutorials[i]._titlesNode.transform.localPosition = new Vector3(0.0f, topRight.y, 0.0f);
             mTutorials[i]._title.text = LanguageManager.getText("tutorial_title_" + (i + 1));
             mTutorials[i]._subTitle.text = LanguageManager.getText("tutorial_subtitle_" + (i + 1));
             mTutorials[i]._sprite.sprite = _tutorialSprites[i];

@@ -26,15 +26,15 @@ public class UnlockCharacterPopup : MonoBehaviour
     {
         float width = _background.bounds.size.x;
         float height = _background.bounds.size.y;
-        // Viewport (0,1) is the top-left corner, so topRight.x is the left edge of the view and
-        // topRight.y its top.
-        Vector3 topRight = Camera.main.ViewportToWorldPoint(new Vector3(0.0f, 1.0f, 0.0f));
+        // Viewport (0,1) is the top-left corner, so topLeft.x is the left edge of the view and
+        // topLeft.y its top.
+        Vector3 topLeft = Camera.main.ViewportToWorldPoint(new Vector3(0.0f, 1.0f, 0.0f));
         // Off-screen start: half the height plus 1 unit above the top.
-        mStartPos = new Vector3(0.0f, topRight.y + height * 0.5f + 1.0f, transform.position.z);
+        mStartPos = new Vector3(0.0f, topLeft.y + height * 0.5f + 1.0f, transform.position.z);
         transform.position = mStartPos;
         // Aside spot: half the width plus 1 unit past the left edge. A left edge of -5 and a width
         // of 6 gives x = -9.
-        mTempHidePos = new Vector3(topRight.x - width * 0.5f - 1.0f, 0.0f, transform.position.z);
+        mTempHidePos = new Vector3(topLeft.x - width * 0.5f - 1.0f, 0.0f, transform.position.z);
 
         updateChargesCounter();
         // The counter follows charge changes while the popup exists. OnDestroy unsubscribes so the
