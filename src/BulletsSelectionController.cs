@@ -147,10 +147,10 @@ public class BulletsSelectionController : UIItem
 
     public override void onDrag()
     {
-        Vector2 currentTouchPoition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 currentTouchPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         // Scrolling starts only once vertical movement passes the threshold, so small jitter still
         // counts as a tap.
-        if (!mDragging && Mathf.Abs(mLastTouchPosition.y - currentTouchPoition.y) >= _minDistanceToStartScroll)
+        if (!mDragging && Mathf.Abs(mLastTouchPosition.y - currentTouchPosition.y) >= _minDistanceToStartScroll)
         {
             mDragging = true;
         }
@@ -158,12 +158,12 @@ public class BulletsSelectionController : UIItem
         if (mDragging)
         {
             Vector3 position = _bulletsNode.transform.position;
-            position.y += currentTouchPoition.y - mLastTouchPosition.y;
+            position.y += currentTouchPosition.y - mLastTouchPosition.y;
             // Clamp the list between its top position and the end of the content.
             position.y = Mathf.Clamp(position.y, mLowerLimit, mUpperLimit);
             _bulletsNode.transform.position = position;
 
-            mLastTouchPosition = currentTouchPoition;
+            mLastTouchPosition = currentTouchPosition;
         }
     }
 

@@ -161,8 +161,8 @@ public class CharactersSelectionController : UIItem
 
     public override void onDrag()
     {
-        Vector2 currentTouchPoition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        if (!mDragging && Mathf.Abs(mLastTouchPosition.y - currentTouchPoition.y) >= _minDistanceToStartScroll)
+        Vector2 currentTouchPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        if (!mDragging && Mathf.Abs(mLastTouchPosition.y - currentTouchPosition.y) >= _minDistanceToStartScroll)
         {
             mDragging = true;
         }
@@ -170,11 +170,11 @@ public class CharactersSelectionController : UIItem
         if (mDragging)
         {
             Vector3 position = _charactersNode.transform.position;
-            position.y += currentTouchPoition.y - mLastTouchPosition.y;
+            position.y += currentTouchPosition.y - mLastTouchPosition.y;
             position.y = Mathf.Clamp(position.y, mLowerLimit, mUpperLimit);
             _charactersNode.transform.position = position;
 
-            mLastTouchPosition = currentTouchPoition;
+            mLastTouchPosition = currentTouchPosition;
         }
     }
 
