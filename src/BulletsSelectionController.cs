@@ -86,7 +86,7 @@ public class BulletsSelectionController : UIItem
         mItems = new BulletItem[count];
         mSelectedIndex = -1;
 
-        Vector2 itemSize = (Vector2)_itemPrefab._collider.size;
+        Vector2 itemSize = _itemPrefab._collider.size;
         // Items stretch to the list width but stay within the inspector min and max scale; only
         // width is scaled.
         float scale = Mathf.Clamp(_backCollider.bounds.size.x / itemSize.x, _minItemsScale, _maxItemsScale);

@@ -83,7 +83,7 @@ public class CharactersSelectionController : UIItem
 
         mSelections = new List<int>();
         mCharacters = new CharacterItem[count];
-        Vector2 characterSize = (Vector2)_itemPrefab._collider.size;
+        Vector2 characterSize = _itemPrefab._collider.size;
         Vector2 spaceBetween = _spaceBetween;
         float finalScale = _minItemsScale;
         // Step up from the min scale and keep the largest whose three columns fit the width; half

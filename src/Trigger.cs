@@ -24,7 +24,7 @@ public class Trigger : UIItem
         if (!mPressing)
             return;
 
-        Vector2 worldPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 worldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         float diff = worldPos.x - mStartPos.x;
 
         // Angle is linear in the drag. With resting 0, range 30, distance 2 and a drag of 1 unit
@@ -44,7 +44,7 @@ public class Trigger : UIItem
     public override void onPress()
     {
         iTween.Stop(_triggerNode);
-        mStartPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        mStartPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         mPressing = true;
     }
 

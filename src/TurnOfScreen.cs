@@ -58,7 +58,7 @@ public class TurnOfScreen : MonoBehaviour
         TouchController.Instance.setInputEnabled(false);
 
         Vector2 backSize = new Vector2(_backCollider.size.x * _backCollider.transform.localScale.x, _backCollider.size.y * _backCollider.transform.localScale.y);
-        Vector2 cameraSize = (Vector2)Camera.main.ViewportToWorldPoint(Vector3.one) - (Vector2)Camera.main.ViewportToWorldPoint(Vector3.zero);
+        Vector2 cameraSize = Camera.main.ViewportToWorldPoint(Vector3.one) - Camera.main.ViewportToWorldPoint(Vector3.zero);
         // The bar starts at the left edge of the view, at the bottom of the back panel. Full scale
         // makes it exactly as wide as the view.
         _progressBarNode.transform.localPosition = new Vector3(-cameraSize.x * 0.5f, -backSize.y * 0.5f, 0.0f);

@@ -35,8 +35,8 @@ public class TutorialScreen : MonoBehaviour
 
         // Viewport (0,0) maps to the bottom-left of the view and (1,1) to the top-right. So
         // bottomLeft.y is the lowest visible y and topRight.y the highest.
-        Vector2 bottomLeft = (Vector2)Camera.main.ViewportToWorldPoint(Vector2.zero);
-        Vector2 topRight = (Vector2)Camera.main.ViewportToWorldPoint(Vector2.one);
+        Vector2 bottomLeft = Camera.main.ViewportToWorldPoint(Vector2.zero);
+        Vector2 topRight = Camera.main.ViewportToWorldPoint(Vector2.one);
         Vector2 size = topRight - bottomLeft;
         mWidth = size.x;
 

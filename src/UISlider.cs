@@ -51,9 +51,9 @@ public class UISlider : UIItem
 
     void updateValueToMouse()
     {
-        Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        pos = (Vector2)transform.InverseTransformPoint(pos);
+        pos = transform.InverseTransformPoint(pos);
         // Local x is mapped into 0 to 1. With min -2 and max 2, x = 1 gives 0.75. _minX must
         // differ from _maxX.
         value = Mathf.Clamp01((pos.x - _minX) / (_maxX - _minX));
