@@ -26,7 +26,6 @@ public class AlignmentSnap : MonoBehaviour
 
     void Awake()
     {
-        Camera camera = Camera.main;
         Vector3 screenPosition = Vector3.zero;
         switch (_horizontalAlign)
         {
@@ -56,7 +55,7 @@ public class AlignmentSnap : MonoBehaviour
 
         // Viewport coordinates run 0..1 from bottom-left, so Right/Top map to 1 and Left/Bottom to
         // 0.
-        Vector3 worldPosition = camera.ViewportToWorldPoint(screenPosition);
+        Vector3 worldPosition = Camera.main.ViewportToWorldPoint(screenPosition);
         // Keep the object's own depth so the snap only moves it in x and y.
         worldPosition.z = transform.position.z;
         transform.position = worldPosition + (Vector3)_offset;

@@ -148,16 +148,13 @@ public class TutorialScreen : MonoBehaviour
 
     void setAlpha(float alpha)
     {
-        SpriteRenderer buttonNextRenderer = _buttonNext.GetComponent<SpriteRenderer>();
-        SpriteRenderer buttonOkRenderer = _buttonOk.GetComponent<SpriteRenderer>();
-
         // Alpha runs from 1 to 0. Next takes alpha and Ok takes 1 - alpha, so the two always add
         // up to full.
         Color color = Color.white;
         color.a = alpha;
-        buttonNextRenderer.color = color;
+        _buttonNext.GetComponent<SpriteRenderer>().color = color;
         color.a = 1.0f - alpha;
-        buttonOkRenderer.color = color;
+        _buttonOk.GetComponent<SpriteRenderer>().color = color;
     }
 
     /// <summary>

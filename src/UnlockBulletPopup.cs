@@ -55,9 +55,8 @@ public class UnlockBulletPopup : MonoBehaviour
     #region Methods
     public void show(int bulletIndex)
     {
-        GameController controller = GameController.Instance;
         mBulletIndex = bulletIndex;
-        _bulletSprite.sprite = controller.getBulletIcon(mBulletIndex);
+        _bulletSprite.sprite = GameController.Instance.getBulletIcon(mBulletIndex);
 
         gameObject.SetActive(true);
         _settingsBlocker.show(ShowTime);
@@ -104,10 +103,9 @@ public class UnlockBulletPopup : MonoBehaviour
     public void onChargesButtonPressed()
     {
         // check charges
-        ChargerManager manager = ChargerManager.Instance;
         // The bullet is unlocked only when a charge was actually spent. Otherwise the buy popup is
         // offered.
-        if (manager.spendChargers(1)) {
+        if (ChargerManager.Instance.spendChargers(1)) {
             GameController.Instance.unlockBullet(mBulletIndex);
             hide();
         } else

@@ -107,10 +107,9 @@ public class UnlockCharacterPopup : MonoBehaviour
     public void onChargesButtonPressed()
     {
         // check charges
-        ChargerManager manager = ChargerManager.Instance;
         // The character is unlocked only when a charge was actually spent. Otherwise the buy popup
         // is offered.
-        if (manager.spendChargers(1)) {
+        if (ChargerManager.Instance.spendChargers(1)) {
             GameController.Instance.unlockCharacter(mCharacterIndex);
             hide();
         } else
