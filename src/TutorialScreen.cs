@@ -101,7 +101,7 @@ public class TutorialScreen : MonoBehaviour
 
         _buttonOk.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
         _buttonOk.gameObject.SetActive(false);
-        _buttonNext.GetComponent<SpriteRenderer>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+        _buttonNext.GetComponent<SpriteRenderer>().color = Color.white;
 
         TouchController.Instance.setInputEnabled(false);
 
